@@ -1,0 +1,11 @@
+using System;
+
+// Starts the game at its splash, plays on to the game scene, then runs one command a line from
+// standard input: wait S, click NAME, press NAME, release NAME, swipe up|down, key space, show.
+var host = new Host();
+host.Boot();
+for (string line; (line = Console.ReadLine()) != null;)
+{
+    var output = host.Run(line);
+    if (output != "") Console.WriteLine(output);
+}
