@@ -108,6 +108,7 @@ public void BuyLife(bool watchedAd)
                 gameManager.killerHazard.GetComponent<Hazard>().spawnedHazard = false;
             }
             gameManager.killerHazard.SetActive(false);    
+            gameManager.killerHazard = null;
         }
         else
         {

@@ -84,6 +84,8 @@ public class GameManager : MonoBehaviour
             playedTutorial = true; 
         }
         mainCamera = Camera.main;
+        playerAC.runtimeAnimatorController = player.playerAnims[int.Parse(PlayerPrefsManager.GetSkin())];
+        uIManager.skinDialog.GetComponent<SkinDialog>().FixSkinSize();
         gameLogo.GetComponent<Animator>().SetBool("isBouncing", true);
         tapToPlay.GetComponent<Animator>().SetBool("isBouncing", true);
 

@@ -164,6 +164,7 @@ public class PopUp : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         if (!gaveCoin)
         {
             gaveCoin = true;
+            PlayerPrefsManager.AddMoney(1);
             // The coin is one shared object that is animated in place, not a clone.
             GameObject goCoin = coinToGive;
             goCoin.GetComponent<Animator>().SetTrigger("Move");

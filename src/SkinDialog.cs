@@ -69,6 +69,7 @@ public class SkinDialog : DialogBase
             if (!gameManager.isDead && !gameManager.isPlaying)
             {
                 player.gameObject.GetComponent<Animator>().runtimeAnimatorController = player.playerAnims[skinId];
+                FixSkinSize();
             }
 
             uIManager.HideButton(buyButtons[skinId]);
@@ -95,6 +96,7 @@ public class SkinDialog : DialogBase
         if (gameManager.isDead == false && gameManager.isPlaying == false)
         {
             player.gameObject.GetComponent<Animator>().runtimeAnimatorController = player.playerAnims[skinId];
+            FixSkinSize();
         }
 
         FixSelectButtons();
@@ -121,7 +123,7 @@ public class SkinDialog : DialogBase
     /// <summary>
     /// Non-default skins are drawn 1.2857 times larger.
     /// </summary>
-    private void FixSkinSize()
+    public void FixSkinSize()
     {
         if (int.Parse(PlayerPrefsManager.GetSkin()) != 0)
         {

@@ -11,13 +11,17 @@ namespace UnityEngine
         public float progress { get; private set; }
         public bool isDone { get; private set; }
 
-        // Progress rises over a few frames; at 0.9 the scene is loaded at the end of that frame.
+        // Progress rises over a few frames and stops at 0.9; the frame after, the scene is
+        // loaded at the end of the frame.
         internal static void Tick()
         {
             foreach (var op in loading.ToArray())
             {
-                op.progress = Mathf.Clamp(op.progress + 0.15f, 0, 0.9f);
-                if (op.progress < 0.9f) continue;
+                if (op.progress < 0.9f)
+                {
+                    op.progress = Mathf.Clamp(op.progress + 0.15f, 0, 0.9f);
+                    continue;
+                }
                 loading.Remove(op);
                 op.isDone = true;
                 Engine.RequestScene(op.scene);
