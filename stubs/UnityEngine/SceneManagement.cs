@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction
     {
-        static readonly List<AsyncOperation> loading = new List<AsyncOperation>();
+        internal static readonly List<AsyncOperation> loading = new List<AsyncOperation>();
         internal int scene;
         public float progress { get; private set; }
         public bool isDone { get; private set; }
