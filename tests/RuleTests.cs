@@ -59,4 +59,14 @@ public class RuleTests
         s.Do("wait 3.1");
         Assert.True(s.Game.isPlaying);
     }
+
+    [Fact]
+    public void A_reward_claimed_on_an_earlier_day_can_be_claimed_again()
+    {
+        var s = new Session(boot: false);
+        PlayerPrefsManager.SetDate(1);
+        PlayerPrefsManager.SetTime("10:00:00");
+        s.Host.Boot();
+        Assert.Contains("DailyRewardButton [CLAIM]", s.Show());
+    }
 }
