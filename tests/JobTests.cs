@@ -50,9 +50,7 @@ public class JobTests
     [Fact]
     public void Score_rises_takes_a_bonus_and_the_best_lights_its_stars()
     {
-        var s = new Session(boot: false);
-        PlayerPrefsManager.SetHighscore(250);
-        s.Host.Boot();
+        var s = new Session(stored: () => PlayerPrefsManager.SetHighscore(250));
         s.Do("click TapToPlay", "wait 1");
         var score = Session.Find<ScoreManager>();
         Assert.InRange(score.score, 9, 12);
@@ -93,7 +91,7 @@ public class JobTests
         Assert.False(s.Play(9, until: () => s.Game.isDead));
         var camera = Camera.main;
         Assert.DoesNotContain(Object.FindObjectsOfType<Hazard>(), h => h.transform.position.x < s.X - camera.orthographicSize * camera.aspect - 1);
-        Assert.True(s.Play(30, avoid: false, until: () => s.Game.isDead));
+        s.Die();
         var killer = s.Game.killerHazard.GetComponent<Hazard>();
         Assert.Equal(killer.fallDown ? "fallDown" : killer.bump ? "bump" : "slip", s.Game.playerAC.LastTrigger);
         Assert.Equal(1, PlayerPrefsManager.GetGameCount());
@@ -145,7 +143,7 @@ public class JobTests
     {
         var s = new Session(coins: 120);
         s.Do("click TapToPlay");
-        Assert.True(s.Play(30, avoid: false, until: () => s.Game.isDead));
+        s.Die();
         var killer = s.Game.killerHazard;
         s.Do("wait 1.6");
         Assert.Contains("dialog ContinueDialog: 3", s.Show());
@@ -172,7 +170,7 @@ public class JobTests
     {
         var s = new Session(coins: 80);
         s.Do("click TapToPlay");
-        Assert.True(s.Play(30, avoid: false, until: () => s.Game.isDead));
+        s.Die();
         s.Do("wait 1.6", "click WatchAd", "wait 3.1");
         Assert.True(s.Game.isPlaying);
         Assert.Equal(80, PlayerPrefsManager.GetMoney());
@@ -249,7 +247,7 @@ public class JobTests
         s.Do("click ShopClose", "click Skin0");
         Assert.Contains("skin Runner at size 1\n", s.Show());
         s.Do("click Skin1", "click SkinClose", "click TapToPlay");
-        Assert.True(s.Play(30, avoid: false, until: () => s.Game.isDead));
+        s.Die();
         s.Play(5, until: () => s.Show().Contains("TapToPlay"));
         s.Do("click TapToPlay", "wait 0.1", "click TapToPlay");
         Assert.Contains("running, skin Ninja at size 1.286", s.Show());
@@ -311,7 +309,7 @@ public class JobTests
         Assert.DoesNotContain("hint", s.Show());
         Assert.Equal("true", PlayerPrefsManager.GetTutorial());
         s.Do("release " + popUp.name);
-        Assert.True(s.Play(30, avoid: false, until: () => s.Game.isDead));
+        s.Die();
         s.Play(5, until: () => s.Show().Contains("TapToPlay"));
         s.Do("click TapToPlay", "wait 0.1", "click TapToPlay");
         Assert.False(s.Game.tutorialTrigger.activeSelf);
@@ -350,9 +348,7 @@ public class JobTests
         Assert.StartsWith("scene 2", s.Show());
         Assert.Same(music, Assert.Single(Object.FindObjectsOfType<MusicPlayer>()));
 
-        var quiet = new Session(boot: false);
-        PlayerPrefsManager.SetMusic("off");
-        quiet.Host.Boot();
+        var quiet = new Session(stored: () => PlayerPrefsManager.SetMusic("off"));
         Assert.Contains("music: off", quiet.Show());
     }
 }

@@ -21,9 +21,7 @@ public class RuleTests
     [Fact]
     public void The_best_score_lights_four_stars_at_most()
     {
-        var s = new Session(boot: false);
-        PlayerPrefsManager.SetHighscore(999);
-        s.Host.Boot();
+        var s = new Session(stored: () => PlayerPrefsManager.SetHighscore(999));
         s.Do("click MainMenuButton", "click BestScore");
         Assert.Equal(4, Session.Find<BestScoreDialog>().stars.Count(star => star.GetComponent<Image>().enabled));
     }
@@ -33,7 +31,7 @@ public class RuleTests
     {
         var s = new Session(coins: 49);
         s.Do("click TapToPlay");
-        Assert.True(s.Play(30, avoid: false, until: () => s.Game.isDead));
+        s.Die();
         s.Do("wait 1.6", "click BuyLife");
         Assert.Contains("(time stopped)", s.Show());
         Assert.Contains("dialog ShopDialog", s.Show());
@@ -48,11 +46,9 @@ public class RuleTests
     [Fact]
     public void Every_fifth_game_the_count_running_out_shows_a_rewarded_video()
     {
-        var s = new Session(boot: false);
-        PlayerPrefsManager.SetGameCount(4);
-        s.Host.Boot();
+        var s = new Session(stored: () => PlayerPrefsManager.SetGameCount(4));
         s.Do("click TapToPlay");
-        Assert.True(s.Play(30, avoid: false, until: () => s.Game.isDead));
+        s.Die();
         Assert.Equal(5, PlayerPrefsManager.GetGameCount());
         s.Do("wait 4.6");
         Assert.Equal(0, PlayerPrefsManager.GetGameCount());
@@ -63,10 +59,11 @@ public class RuleTests
     [Fact]
     public void A_reward_claimed_on_an_earlier_day_can_be_claimed_again()
     {
-        var s = new Session(boot: false);
-        PlayerPrefsManager.SetDate(1);
-        PlayerPrefsManager.SetTime("10:00:00");
-        s.Host.Boot();
+        var s = new Session(stored: () =>
+        {
+            PlayerPrefsManager.SetDate(1);
+            PlayerPrefsManager.SetTime("10:00:00");
+        });
         Assert.Contains("DailyRewardButton [CLAIM]", s.Show());
     }
 }

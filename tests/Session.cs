@@ -14,11 +14,12 @@ public class Session
     public readonly List<string> Log = new List<string>();
 
     /// <summary>A new device booted to the game scene, with what it has stored set first.</summary>
-    public Session(bool tutorialDone = true, int coins = 0, bool boot = true)
+    public Session(bool tutorialDone = true, int coins = 0, bool boot = true, System.Action stored = null)
     {
         Engine.Log = Log.Add;
         if (tutorialDone) PlayerPrefsManager.SetTutorial("true");
         PlayerPrefsManager.SetMoney(coins);
+        stored?.Invoke();
         if (boot) Host.Boot();
     }
 
@@ -45,6 +46,9 @@ public class Session
 
     public Hazard NextHazard() => Object.FindObjectsOfType<Hazard>().Where(h => h.transform.position.x > X - 0.2f)
         .OrderBy(h => h.transform.position.x).FirstOrDefault();
+
+    /// <summary>Plays on without avoiding anything until the player is dead.</summary>
+    public void Die() => Assert.True(Play(30, avoid: false, until: () => Game.isDead));
 
     /// <summary>
     /// Plays on for the given seconds, or until the condition holds; with avoid set, jumps or
