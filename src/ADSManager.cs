@@ -38,6 +38,17 @@ public class ADSManager : MonoBehaviour
         this.rewardBasedVideo.OnAdLeavingApplication += this.HandleRewardBasedVideoLeftApplication;
     }
 
+    private void OnDestroy()
+    {
+        this.rewardBasedVideo.OnAdLoaded -= this.HandleRewardBasedVideoLoaded;
+        this.rewardBasedVideo.OnAdFailedToLoad -= this.HandleRewardBasedVideoFailedToLoad;
+        this.rewardBasedVideo.OnAdOpening -= this.HandleRewardBasedVideoOpened;
+        this.rewardBasedVideo.OnAdStarted -= this.HandleRewardBasedVideoStarted;
+        this.rewardBasedVideo.OnAdRewarded -= this.HandleRewardBasedVideoRewarded;
+        this.rewardBasedVideo.OnAdClosed -= this.HandleRewardBasedVideoClosed;
+        this.rewardBasedVideo.OnAdLeavingApplication -= this.HandleRewardBasedVideoLeftApplication;
+    }
+
     private void Update()
     {
         if (adLoaded == false)

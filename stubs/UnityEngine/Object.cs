@@ -106,6 +106,7 @@ namespace UnityEngine
             transform.SetParent(null);
             foreach (var t in transform.Tree().ToArray())
             {
+                foreach (var m in t.gameObject.components.OfType<MonoBehaviour>().Where(m => m.awoken)) Engine.Call(m, "OnDestroy");
                 t.gameObject.destroyed = true;
                 foreach (var c in t.gameObject.components) c.destroyed = true;
                 Engine.objects.Remove(t.gameObject);
