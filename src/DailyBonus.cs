@@ -27,7 +27,10 @@ public class DailyBonus : MonoBehaviour
     /// </summary>
     public void OpenChest()
     {
-        Handheld.Vibrate();
+        if (PlayerPrefsManager.GetVibration() != "off")
+        {
+            Handheld.Vibrate();
+        }
         chestAC.SetTrigger("OpenChest");
         glowAC.SetTrigger("Open");
         textAC.SetTrigger("Appear");

@@ -245,7 +245,10 @@ public class GameManager : MonoBehaviour
 
         Camera.main.transform.GetComponent<Animator>().SetTrigger("zoomIn");
 
-        Handheld.Vibrate();
+        if (PlayerPrefsManager.GetVibration() != "off")
+        {
+            Handheld.Vibrate();
+        }
 
     }
 

@@ -84,7 +84,10 @@ public class Hazard : MonoBehaviour
                     {
                         gameManager.playerInvulnerable = false;
 
-                        Handheld.Vibrate();
+                        if (PlayerPrefsManager.GetVibration() != "off")
+                        {
+                            Handheld.Vibrate();
+                        }
                         
                         other.transform.Find("Glow").GetComponent<SpriteRenderer>().enabled = false;
                         GetComponent<BoxCollider2D>().enabled = false;
@@ -105,7 +108,10 @@ public class Hazard : MonoBehaviour
                     {
                         gameManager.playerInvulnerable = false;
 
-                        Handheld.Vibrate();
+                        if (PlayerPrefsManager.GetVibration() != "off")
+                        {
+                            Handheld.Vibrate();
+                        }
                         
                         other.transform.Find("Glow").GetComponent<SpriteRenderer>().enabled = false;
                         GetComponent<BoxCollider2D>().enabled = false;

@@ -57,7 +57,10 @@ public class HealthManager : MonoBehaviour
 
             Camera.main.transform.GetComponent<Animator>().SetTrigger("zoomIn");
 
-            Handheld.Vibrate();
+            if (PlayerPrefsManager.GetVibration() != "off")
+            {
+                Handheld.Vibrate();
+            }
             currentHealth--;
             lives[lifeIndex].GetComponent<Image>().sprite = emptyHeart;
             lifeIndex--;
@@ -70,7 +73,10 @@ public class HealthManager : MonoBehaviour
             lifeIndex--;
         }
 
-        Handheld.Vibrate();
+        if (PlayerPrefsManager.GetVibration() != "off")
+        {
+            Handheld.Vibrate();
+        }
     }
 
     public void ResetLife()

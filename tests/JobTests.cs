@@ -170,11 +170,18 @@ public class JobTests
     {
         var s = new Session(coins: 80);
         s.Do("click TapToPlay");
+        for (int restart = 0; restart < 2; restart++)
+        {
+            s.Die();
+            s.Play(5, until: () => s.Show().Contains("TapToPlay"));
+            s.Do("click TapToPlay", "wait 0.1", "click TapToPlay");
+        }
         s.Die();
         s.Do("wait 1.6", "click WatchAd", "wait 3.1");
         Assert.True(s.Game.isPlaying);
         Assert.Equal(80, PlayerPrefsManager.GetMoney());
         Assert.Equal(1, Time.timeScale);
+        Assert.Empty(s.Errors);
     }
 
     [Fact]
@@ -226,10 +233,12 @@ public class JobTests
         s.Do("click Sound");
         Assert.Equal("SoundOff", Session.Named("Sound").GetComponent<Image>().sprite.name);
         var sounds = Engine.Sounds.Count;
-        s.Do("click Vibration", "click SettingsClose", "click MenuClose", "click MainMenuButton", "click Settings");
+        s.Do("click Vibration", "click SettingsClose", "click MenuClose", "click TapToPlay");
+        s.Die();
         Assert.Equal(sounds, Engine.Sounds.Count);
         Assert.DoesNotContain("Handheld.Vibrate", s.Log);
-        s.Do("click Vibration");
+        s.Play(5, until: () => s.Show().Contains("MainMenuButton"));
+        s.Do("click MainMenuButton", "click Settings", "click Vibration");
         Assert.Equal("on", PlayerPrefsManager.GetVibration());
         Assert.Single(s.Log, "Handheld.Vibrate");
     }
