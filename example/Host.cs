@@ -16,21 +16,39 @@ public class Host
 {
     const float Frame = 1f / 60;
     static readonly string[] SceneNames = { "splash", "loading", "game", "daily bonus" };
+    static int soundsShown;
 
     public Host(int seed = 1)
     {
         Engine.Reset();
+        soundsShown = 0;
         UnityEngine.Random.InitState(seed);
         Scenes.Register();
         Engine.LoadScene(0);
     }
 
-    /// <summary>Plays the splash and the loading screen until the game scene is up.</summary>
-    public void Boot()
+    /// <summary>
+    /// Plays the splash and the loading screen until the game scene is up; returns each screen as
+    /// it comes up and the loading bar as it fills.
+    /// </summary>
+    public string Boot()
     {
-        for (int i = 0; i < 600 && Engine.CurrentScene != 2; i++) Engine.Step(Frame);
+        var screens = new StringBuilder(Show());
+        var fill = "";
+        for (int i = 0; i < 600 && Engine.CurrentScene != 2; i++)
+        {
+            var scene = Engine.CurrentScene;
+            Engine.Step(Frame);
+            var bar = UnityEngine.Object.FindObjectOfType<Slider>();
+            if (Engine.CurrentScene == 1 && scene != 1) screens.Append("\n" + Show());
+            else if (Engine.CurrentScene == 1 && bar != null && Fill(bar) != fill) screens.Append("\n" + Fill(bar));
+            if (bar != null) fill = Fill(bar);
+        }
         Engine.Step(Frame);
+        return screens + "\n" + Show();
     }
+
+    static string Fill(Slider bar) => "loading bar " + (int)(bar.value * 100) + "%";
 
     /// <summary>Runs one command line; returns what it shows, if anything.</summary>
     public string Run(string line)
@@ -97,6 +115,8 @@ public class Host
     static string Text(GameObject g) =>
         string.Join(" ", g.GetComponentsInChildren<TextMeshProUGUI>().Where(t => t.enabled && t.text != "").Select(t => t.text));
 
+    static string Label(Button b) => b.name + (Text(b.gameObject) is var t && t != "" ? " [" + t + "]" : "");
+
     static string F(float value) => value.ToString("0.0", CultureInfo.InvariantCulture);
 
     /// <summary>The screen as text.</summary>
@@ -107,7 +127,7 @@ public class Host
         s.AppendLine();
         var gm = UnityEngine.Object.FindObjectOfType<GameManager>();
         var bar = UnityEngine.Object.FindObjectOfType<Slider>();
-        if (Engine.CurrentScene == 1 && bar != null) s.AppendLine("loading bar " + (int)(bar.value * 100) + "%");
+        if (Engine.CurrentScene == 1 && bar != null) s.AppendLine(Fill(bar));
         if (gm != null)
         {
             var player = gm.player;
@@ -115,7 +135,7 @@ public class Host
             s.AppendLine("score " + UnityEngine.Object.FindObjectOfType<ScoreManager>().scoreText.text + "  best " + PlayerPrefsManager.GetHighscore()
                 + "  coins " + PlayerPrefsManager.GetMoney() + (health.lives[0].GetComponent<Image>().enabled ? "  hearts " + health.currentHealth + "/" + health.maxHealth : ""));
             string state = gm.isDead ? "down" : player.isSliding ? "sliding" : player.isJumping ? "jumping" : gm.isPlaying ? "running" : "standing";
-            s.AppendLine("player at x " + F(player.transform.position.x) + ", " + state + ", skin " + gm.playerAC.runtimeAnimatorController?.name
+            s.AppendLine("player at x " + F(player.transform.position.x) + ", speed " + player.currentMoveSpeed.ToString("0.00", CultureInfo.InvariantCulture) + ", " + state + ", skin " + gm.playerAC.runtimeAnimatorController?.name
                 + " at size " + gm.playerVisual.localScale.x.ToString("0.###", CultureInfo.InvariantCulture)
                 + (gm.playerInvulnerable ? ", shield on" : ""));
             var ahead = UnityEngine.Object.FindObjectsOfType<Hazard>().Select(h => (h.transform.position.x, h.name.Replace("(Clone)", "") + (h.jumpToAvoid ? " (jump)" : " (slide)")))
@@ -128,14 +148,31 @@ public class Host
             var finger = GameObject.Find("Canvas/SwipeFinger");
             if (finger != null) s.AppendLine("hint: swipe " + (finger.GetComponent<Animator>().LastTrigger == "swipeUp" ? "up" : "down"));
             if (GameObject.Find("Canvas/HoldFinger") != null) s.AppendLine("hint: hold the pop-up");
+            var camera = Camera.main;
+            var halfWidth = camera.orthographicSize * camera.aspect;
+            var scenery = UnityEngine.Object.FindObjectsOfType<Transform>()
+                .Where(t => t.GetComponent<ObjectSlider>() != null || t.GetComponent<StaticObjectSlider>() != null || t.GetComponent<FarElement>() != null)
+                .Where(t => Math.Abs(t.position.x - camera.transform.position.x) < halfWidth + (t.GetComponent<BoxCollider2D>()?.size.x ?? 0) * t.localScale.x / 2)
+                .OrderBy(t => t.tag).ThenBy(t => t.position.x)
+                .Select(t => t.name.Replace("(Clone)", "") + " at " + F(t.position.x) + (t.GetComponent<FarElement>() != null ? " tinted " + t.GetComponent<SpriteRenderer>().color : ""));
+            s.AppendLine("scenery: " + string.Join(", ", scenery));
         }
         foreach (var dialog in GameObject.FindGameObjectsWithTag("Dialog"))
-            s.AppendLine("dialog " + dialog.name + ": " + Text(dialog));
+        {
+            var sprites = dialog.GetComponentsInChildren<Image>().Where(i => i.enabled && i.sprite != null).GroupBy(i => i.sprite.name)
+                .Select(g => g.Key + (g.Count() > 1 ? " x" + g.Count() : ""));
+            s.AppendLine(("dialog " + dialog.name + ": " + Text(dialog)).TrimEnd() + (sprites.Any() ? " [" + string.Join(" ", sprites) + "]" : ""));
+        }
         var count = GameObject.Find("Canvas/CountDown/CountDownText")?.GetComponent<TextMeshProUGUI>();
         if (count != null && count.enabled) s.AppendLine("count " + count.text);
         var buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(Clickable).GroupBy(b => b.name).Select(g => g.Last())
-            .Select(b => b.name + (Text(b.gameObject) is var t && t != "" ? " [" + t + "]" : ""));
+            .Select(Label);
         s.AppendLine("buttons: " + string.Join(", ", buttons));
+        var disabled = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => (!b.enabled || !b.interactable) && b.GetComponent<Image>()?.enabled != false)
+            .Select(Label);
+        if (disabled.Any()) s.AppendLine("disabled buttons: " + string.Join(", ", disabled));
+        s.AppendLine("sounds: " + string.Join(", ", Engine.Sounds.Skip(soundsShown).Select(n => n?.Replace("(Clone)", ""))));
+        soundsShown = Engine.Sounds.Count;
         var music = UnityEngine.Object.FindObjectOfType<MusicPlayer>();
         s.Append("music: " + (music != null && music.GetComponent<AudioSource>().isPlaying ? "playing" : "off"));
         return s.ToString();

@@ -1,9 +1,9 @@
 using System;
 
-// Starts the game at its splash, plays on to the game scene, then runs one command a line from
+// Starts the game at its splash, plays on to the game scene, printing each screen, then runs one command a line from
 // standard input: wait S, click NAME, press NAME, release NAME, swipe up|down, key space, show.
 var host = new Host();
-host.Boot();
+Console.WriteLine(host.Boot());
 for (string line; (line = Console.ReadLine()) != null;)
 {
     var output = host.Run(line);

@@ -296,6 +296,8 @@ public static class Scenes
         Button("WatchAd", cont.transform, "WATCH AD", cont.WatchAd);
 
         best.stars = Enumerable.Range(1, 4).Select(i => Image("Star" + i, best.transform, enabled: false)).ToArray();
+        var star = new Sprite("Star");
+        foreach (var image in best.stars) image.GetComponent<Image>().sprite = star;
         best.scoreText = Label("BestScoreText", best.transform, "");
         Button("BestScoreClose", best.transform, null, () => ui.CloseDialog(ui.bestScoreDialog));
 

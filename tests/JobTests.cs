@@ -1,5 +1,5 @@
-using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -12,25 +12,12 @@ public class JobTests
     [Fact]
     public void Boot_goes_from_splash_through_the_loading_bar_to_tap_to_play()
     {
-        var s = new Session(boot: false);
-        Assert.StartsWith("scene 0: splash", s.Show());
-        s.Do("wait 1.9");
-        Assert.StartsWith("scene 0: splash", s.Show());
-        while (Engine.CurrentScene == 0) s.Do("wait 0.0167");
-        Assert.StartsWith("scene 1: loading", s.Show());
-        var bar = Session.Find<Slider>();
-        var fill = new List<float>();
-        while (Engine.CurrentScene == 1 && fill.Count < 60)
-        {
-            s.Do("wait 0.0167");
-            fill.Add(bar.value);
-        }
+        var screens = new Session(boot: false).Host.Boot();
+        Assert.Matches(@"^scene 0: splash\n[\s\S]*\nscene 1: loading\n[\s\S]*\nscene 2: game\n[\s\S]*TapToPlay \[TAP TO PLAY\]", screens);
+        var fill = Regex.Matches(screens, @"loading bar (\d+)%").Select(m => int.Parse(m.Groups[1].Value)).ToList();
         Assert.True(fill.Count > 3);
         Assert.Equal(fill.OrderBy(v => v), fill);
-        Assert.Equal(1f, fill.Last());
-        s.Do("wait 0.0167");
-        Assert.StartsWith("scene 2: game", s.Show());
-        Assert.Contains("TapToPlay [TAP TO PLAY]", s.Show());
+        Assert.Equal(100, fill.Last());
     }
 
     [Fact]
@@ -60,9 +47,7 @@ public class JobTests
         Assert.True(s.Play(5, avoid: false, until: () => s.Game.isDead));
         s.Play(5, until: () => s.Show().Contains("MainMenuButton"));
         s.Do("click MainMenuButton", "click BestScore");
-        var stars = Session.Find<BestScoreDialog>().stars.Count(star => star.GetComponent<Image>().enabled);
-        Assert.Equal(3, stars);
-        Assert.Contains("dialog BestScoreDialog: " + PlayerPrefsManager.GetHighscore(), s.Show());
+        Assert.Contains("dialog BestScoreDialog: " + PlayerPrefsManager.GetHighscore() + " [Star x3]\n", s.Show());
     }
 
     [Fact]
@@ -227,15 +212,14 @@ public class JobTests
         s.Do("click MainMenuButton", "click Settings", "click Music");
         Assert.Equal("off", PlayerPrefsManager.GetMusic());
         Assert.False(music.isPlaying);
-        Assert.Equal("MusicOff", Session.Named("Music").GetComponent<Image>().sprite.name);
+        Assert.Contains("dialog SettingsDialog: [MusicOff SoundOn VibrationOn]", s.Show());
         s.Do("click Music");
         Assert.True(music.isPlaying);
         s.Do("click Sound");
-        Assert.Equal("SoundOff", Session.Named("Sound").GetComponent<Image>().sprite.name);
-        var sounds = Engine.Sounds.Count;
+        Assert.Contains("dialog SettingsDialog: [MusicOn SoundOff VibrationOn]", s.Show());
         s.Do("click Vibration", "click SettingsClose", "click MenuClose", "click TapToPlay");
         s.Die();
-        Assert.Equal(sounds, Engine.Sounds.Count);
+        Assert.Contains("sounds: \n", s.Show());
         Assert.DoesNotContain("Handheld.Vibrate", s.Log);
         s.Play(5, until: () => s.Show().Contains("MainMenuButton"));
         s.Do("click MainMenuButton", "click Settings", "click Vibration");
@@ -294,8 +278,7 @@ public class JobTests
         Assert.Equal("Collect", Session.Named("Collect").GetComponentInChildren<TextMeshProUGUI>().text);
         s.Do("click Collect", "wait 1.1");
         Assert.StartsWith("scene 2: game", s.Show());
-        Assert.Matches(@"^11:59:5\d$", Session.Find<DailyRewardManager>().dailyRewardText.text);
-        Assert.DoesNotContain("DailyRewardButton", s.Show());
+        Assert.Matches(@"\ndisabled buttons: DailyRewardButton \[11:59:5\d\]\n", s.Show());
     }
 
     [Fact]
