@@ -34,15 +34,15 @@ public class Host
     public string Boot()
     {
         var screens = new StringBuilder(Show());
-        var fill = "";
+        string fill = null;
         for (int i = 0; i < 600 && Engine.CurrentScene != 2; i++)
         {
-            var scene = Engine.CurrentScene;
             Engine.Step(Frame);
-            var bar = UnityEngine.Object.FindObjectOfType<Slider>();
-            if (Engine.CurrentScene == 1 && scene != 1) screens.Append("\n" + Show());
-            else if (Engine.CurrentScene == 1 && bar != null && Fill(bar) != fill) screens.Append("\n" + Fill(bar));
-            if (bar != null) fill = Fill(bar);
+            if (Engine.CurrentScene != 1) continue;
+            var now = Fill(UnityEngine.Object.FindObjectOfType<Slider>());
+            if (fill == null) screens.Append("\n" + Show());
+            else if (now != fill) screens.Append("\n" + now);
+            fill = now;
         }
         Engine.Step(Frame);
         return screens + "\n" + Show();
