@@ -222,7 +222,9 @@ public class JobTests
         Assert.Contains("sounds: \n", s.Show());
         Assert.DoesNotContain("Handheld.Vibrate", s.Log);
         s.Play(5, until: () => s.Show().Contains("MainMenuButton"));
-        s.Do("click MainMenuButton", "click Settings", "click Vibration");
+        s.Do("click MainMenuButton", "click Settings");
+        Assert.Contains("sounds: \n", s.Show());
+        s.Do("click Vibration");
         Assert.Equal("on", PlayerPrefsManager.GetVibration());
         Assert.Single(s.Log, "Handheld.Vibrate");
     }
