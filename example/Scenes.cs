@@ -364,9 +364,11 @@ public static class Scenes
         health.fullHeart = fullHeart;
         health.emptyHeart = new Sprite("EmptyHeart");
 
+        ads.Rewarded_ID = "example-rewarded";
+        GoogleMobileAds.Api.RewardBasedVideoAd.AdUnits.Add(ads.Rewarded_ID);
         ads.continueDialog = cont;
 
-        daily.hours = 12;
+        daily.hours = 24;
         daily.rewardAmount = 100;
         daily.dailyRewardButton = dailyButton.GetComponent<Button>();
         daily.dailyRewardText = dailyButton.GetComponentInChildren<TextMeshProUGUI>();

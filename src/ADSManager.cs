@@ -53,7 +53,7 @@ public class ADSManager : MonoBehaviour
     {
         if (adLoaded == false)
         {
-            timer += Time.fixedDeltaTime;
+            timer += Time.deltaTime;
             if (timer >= timeCheck)
             {
                 RequestRewardBasedVideo();
@@ -72,7 +72,7 @@ public class ADSManager : MonoBehaviour
 
     public void RequestRewardBasedVideo()
     {
-        string adUnitId = "YOUR_ADMOB_REWARDED_AD_UNIT_ID";
+        string adUnitId = Rewarded_ID;
         // Create an empty ad request.
         this.rewardBasedVideo.LoadAd(this.CreateAdRequest(), adUnitId);
     }
@@ -173,7 +173,11 @@ public class ADSManager : MonoBehaviour
 
     public void HandleRewardBasedVideoRewarded(object sender, GoogleMobileAds.Api.Reward args)
     {
-        continueDialog = FindObjectOfType<ContinueDialog>();
+        // The wired dialog may have closed itself already, and FindObjectOfType skips inactive ones.
+        if (continueDialog == null)
+        {
+            continueDialog = FindObjectOfType<ContinueDialog>();
+        }
         continueDialog.BuyLife(true);
     }
 

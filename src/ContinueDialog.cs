@@ -147,7 +147,7 @@ public void BuyLife(bool watchedAd)
 
         tapToPlay.GetComponentInChildren<TextMeshProUGUI>().enabled = false;
         tapToPlay.GetComponent<Image>().enabled = false;
-        tapToPlay.GetComponent<Animator>().SetBool("isBouncing", true);
+        tapToPlay.GetComponent<Animator>().SetBool("isBouncing", false);
         coinText.text = PlayerPrefsManager.GetMoney().ToString();
         coinButton.enabled = false;
         coinImage.enabled = true;

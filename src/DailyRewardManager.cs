@@ -126,7 +126,7 @@ public class DailyRewardManager : MonoBehaviour
             {
                 startTime = TimeSpan.Parse(PlayerPrefsManager.GetTime());
                 // The wait length comes from the inspector fields hours, minutes and seconds.
-                endTime = TimeSpan.Parse(hours + ":" + minutes + ":" + seconds);
+                endTime = new TimeSpan(hours, minutes, seconds);
                 TimeSpan currentTime = TimeSpan.Parse(GetCurrentTime());
                 // Times are of day only; e.g. claimed 10:00, wait 24:00:00, now 15:30 leaves 18.5
                 // h.

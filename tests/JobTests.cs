@@ -280,7 +280,7 @@ public class JobTests
         Assert.Equal("Collect", Session.Named("Collect").GetComponentInChildren<TextMeshProUGUI>().text);
         s.Do("click Collect", "wait 1.1");
         Assert.StartsWith("scene 2: game", s.Show());
-        Assert.Matches(@"\ndisabled buttons: DailyRewardButton \[11:59:5\d\]\n", s.Show());
+        Assert.Matches(@"\ndisabled buttons: DailyRewardButton \[23:59:5\d\]\n", s.Show());
     }
 
     [Fact]

@@ -1,6 +1,8 @@
 // Stand-in for the Google Mobile Ads plug-in's API (GoogleMobileAds.Api): no network and no ad.
-// A rewarded video loads at once when asked and, when shown, raises its events in order.
+// A rewarded video of an ad unit set up in AdUnits loads at once when asked; when shown, it opens
+// at once and rewards and closes on the next frame.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
@@ -33,12 +35,20 @@ namespace GoogleMobileAds.Api
         public static RewardBasedVideoAd Instance => instance ??= new RewardBasedVideoAd();
         bool loaded;
 
+        /// <summary>The ad units set up for the app with the ad service; a request for another fails.</summary>
+        public static readonly HashSet<string> AdUnits = new HashSet<string>();
+
         public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdStarted, OnAdClosed, OnAdLeavingApplication;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<Reward> OnAdRewarded;
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
+            if (!AdUnits.Contains(adUnitId))
+            {
+                Raise(OnAdFailedToLoad, new AdFailedToLoadEventArgs { Message = "No ad unit " + adUnitId });
+                return;
+            }
             loaded = true;
             Raise(OnAdLoaded, EventArgs.Empty);
         }
@@ -50,8 +60,11 @@ namespace GoogleMobileAds.Api
             loaded = false;
             Raise(OnAdOpening, EventArgs.Empty);
             Raise(OnAdStarted, EventArgs.Empty);
-            Raise(OnAdRewarded, new Reward { Type = "reward", Amount = 1 });
-            Raise(OnAdClosed, EventArgs.Empty);
+            Engine.NextFrame(() =>
+            {
+                Raise(OnAdRewarded, new Reward { Type = "reward", Amount = 1 });
+                Raise(OnAdClosed, EventArgs.Empty);
+            });
         }
 
         // Each handler is called on its own; one that throws is printed and the rest still run.
