@@ -71,11 +71,11 @@ public class ContinueDialog : DialogBase
         }
     }
 
-/// <summary>
-/// Coins are spent only when no ad was watched; too few coins pause time and open the shop without
-/// reviving.
-/// </summary>
-public void BuyLife(bool watchedAd)
+    /// <summary>
+    /// Coins are spent only when no ad was watched; too few coins pause time and open the shop
+    /// without reviving.
+    /// </summary>
+    public void BuyLife(bool watchedAd)
     {
         if (watchedAd==false )
         {
