@@ -93,29 +93,28 @@ public class GameManager : MonoBehaviour
 
         animDuration = 0;
 
-        GameObject temp;
+        GameObject firstHazard;
         if (!playedTutorial)
         {
-            temp = hazardPooler.GetComponent<ObjectPooler>().GetPooledObject(0);
+            firstHazard = hazardPooler.GetComponent<ObjectPooler>().GetPooledObject(0);
         }
         else
         {
-            temp = hazardPooler.GetComponent<ObjectPooler>().GetPooledObject(-1);
+            firstHazard = hazardPooler.GetComponent<ObjectPooler>().GetPooledObject(-1);
         }
 
-        temp.transform.position = new Vector3(player.transform.position.x + Random.Range(minHazardDistance, maxHazardDistance), temp.transform.position.y, transform.position.z);
-        temp.transform.rotation = transform.rotation;
-        temp.SetActive(true);
+        firstHazard.transform.position = new Vector3(player.transform.position.x + Random.Range(minHazardDistance, maxHazardDistance), firstHazard.transform.position.y, transform.position.z);
+        firstHazard.transform.rotation = transform.rotation;
+        firstHazard.SetActive(true);
 
         if (!playedTutorial)
         {
             touchControls.SetActive(false);
 
             tutorialTrigger.SetActive(true);
-            tutorialTrigger.transform.position = new Vector3(temp.transform.position.x - 0.7f, temp.transform.position.y, temp.transform.position.z);
-            tutorialTrigger.SetActive(true);
+            tutorialTrigger.transform.position = new Vector3(firstHazard.transform.position.x - 0.7f, firstHazard.transform.position.y, firstHazard.transform.position.z);
 
-            if(temp.GetComponent<Hazard>().jumpToAvoid)
+            if(firstHazard.GetComponent<Hazard>().jumpToAvoid)
             {
                 tutorialTrigger.GetComponent<Tutorial>().swipeUp = true;
             }
