@@ -79,9 +79,8 @@ public class DailyRewardManager : MonoBehaviour
     /// </summary>
     private int GetCurrentDate()
     {
-        string[] d = DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture).Split('/');
-        int day = int.Parse(d[0] + d[1] + d[2]);
-        return day;
+        string[] dateParts = DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture).Split('/');
+        return int.Parse(dateParts[0] + dateParts[1] + dateParts[2]);
     }
 
     private string GetCurrentTime()
@@ -112,17 +111,17 @@ public class DailyRewardManager : MonoBehaviour
     {
         if (PlayerPrefsManager.GetTime() != "")
         {
-            int d = PlayerPrefsManager.GetDate();
-            int dd = GetCurrentDate();
+            int claimDate = PlayerPrefsManager.GetDate();
+            int currentDate = GetCurrentDate();
 
             // Any larger date number counts as a new day and makes the reward claimable at once.
-            if (dd > d)
+            if (currentDate > claimDate)
             {
                 dailyRewardButton.enabled = true;
                 dailyRewardText.text = "CLAIM";
                 dailyRewardButton.gameObject.GetComponent<Animator>().SetBool("RewardActive", true);
             }
-            else if (dd == d)
+            else if (currentDate == claimDate)
             {
                 startTime = TimeSpan.Parse(PlayerPrefsManager.GetTime());
                 // The wait length comes from the inspector fields hours, minutes and seconds.
