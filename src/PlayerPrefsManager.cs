@@ -103,8 +103,7 @@ public class PlayerPrefsManager : MonoBehaviour
     {
         if (!PlayerPrefs.GetString(BOUGHTSKINS).Contains(val))
         {
-            string temp = PlayerPrefs.GetString(BOUGHTSKINS) + val;
-            PlayerPrefs.SetString(BOUGHTSKINS, temp);
+            PlayerPrefs.SetString(BOUGHTSKINS, PlayerPrefs.GetString(BOUGHTSKINS) + val);
         }
     }
 

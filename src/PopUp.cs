@@ -166,10 +166,9 @@ public class PopUp : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
             gaveCoin = true;
             PlayerPrefsManager.AddMoney(1);
             // The coin is one shared object that is animated in place, not a clone.
-            GameObject goCoin = coinToGive;
-            goCoin.GetComponent<Animator>().SetTrigger("Move");
+            coinToGive.GetComponent<Animator>().SetTrigger("Move");
             if (PlayerPrefsManager.GetSound() != "off")
-                goCoin.GetComponent<AudioSource>().Play();
+                coinToGive.GetComponent<AudioSource>().Play();
         }
     }
     
