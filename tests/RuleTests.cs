@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The rules and error paths that the jobs rest on.</summary>
+/// <summary>The rules and error paths that the features rest on.</summary>
 public class RuleTests
 {
     [Fact]

@@ -6,8 +6,8 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One short test for each job of JOBS.md, played through the example host.</summary>
-public class JobTests
+/// <summary>One short test for each feature of the game, played through the example host.</summary>
+public class FeatureTests
 {
     [Fact]
     public void Boot_goes_from_splash_through_the_loading_bar_to_tap_to_play()
